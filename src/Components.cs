@@ -52,6 +52,26 @@ namespace Welririx.Billing {
     }
 
     /// <summary>
+    /// Accounts found by the start of their number, for the account number search.
+    /// </summary>
+    public class AccountCollection : List<Account>, IComponent {
+        /// <summary>
+        /// Loads the accounts whose number begins with the text, ordered by number.
+        /// </summary>
+        public Result LoadByNumber(string p_sNumber) {
+            Result result = Result.Success;
+            Clear();
+            foreach(DataRow drRow in Database.Query("SELECT AccountKey FROM Account WHERE substr(Number, 1, length(@Number)) = @Number ORDER BY Number",
+                    "@Number", p_sNumber ?? NullDefault.StringDefault).Rows) {
+                Account objAccount = new Account { AccountKey = Converter.CastToInt(drRow["AccountKey"]) };
+                result += objAccount.LoadByKey();
+                Add(objAccount);
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
     /// The person responsible for an account.
     /// </summary>
     public class ResponsibleParty {
@@ -136,6 +156,30 @@ namespace Welririx.Billing {
     public class LineItemSetup {
         public int LineItemSetupKey { get; set; }
         public string Code { get; set; } = NullDefault.StringDefault;
+        public string Description { get; set; } = NullDefault.StringDefault;
+    }
+
+    /// <summary>
+    /// Line item setups found for the line item search.
+    /// </summary>
+    public class LineItemSetupCollection : List<LineItemSetup>, IComponent {
+        /// <summary>
+        /// Loads the setups of that type, billing family and one-off option whose code begins with the text.
+        /// </summary>
+        public Result Load(LineItemSetupTypeIndicator p_TypeIndicator, string p_sCode, BillingFamily p_BillingFamily, LineItemSetupOneOffOption p_OneOffOption) {
+            Result result = Result.Success;
+            Clear();
+            foreach(DataRow drRow in Database.Query("SELECT LineItemSetupKey, Code, Description FROM LineItemSetup WHERE TypeIndicator = @TypeIndicator"
+                    + " AND BillingFamily = @BillingFamily AND OneOffOption = @OneOffOption AND substr(Code, 1, length(@Code)) = @Code ORDER BY Code",
+                    "@TypeIndicator", p_TypeIndicator.ToString(), "@BillingFamily", p_BillingFamily.ToString(), "@OneOffOption", p_OneOffOption.ToString(),
+                    "@Code", p_sCode ?? NullDefault.StringDefault).Rows) {
+                Add(new LineItemSetup {
+                    LineItemSetupKey = Converter.CastToInt(drRow["LineItemSetupKey"]),
+                    Code = Converter.CastToString(drRow["Code"]),
+                    Description = Converter.CastToString(drRow["Description"]) });
+            }
+            return result;
+        }
     }
 
     public class TradeWasteType {

@@ -178,10 +178,18 @@ namespace Welririx.UI.Web.Controls {
     }
 
     /// <summary>
-    /// A column of a grid; its ID is the data column it shows.
+    /// A column of a grid; its ID is the data column it shows, unless DataField names one whose name
+    /// is no valid ID (such as "LineItemSetup.Code").
     /// </summary>
     public class GridColumn : Control {
+        private string m_sDataField;
+
         public string HeaderText { get; set; }
+
+        public string DataField {
+            get { return m_sDataField ?? ID; }
+            set { m_sDataField = value; }
+        }
     }
 
     /// <summary>
@@ -246,7 +254,7 @@ namespace Welririx.UI.Web.Controls {
                 string sKey = Converter.CastToString(drRow[KeyColumn]);
                 p_objWriter.Write("<tr><td><input type=\"radio\" name=\"" + UniqueID + "$sel\" value=\"" + HttpUtility.HtmlAttributeEncode(sKey) + "\"" + (sKey == Converter.CastToString(State.SelectedKey) ? " checked" : "") + " /></td>");
                 foreach(GridColumn gcColumn in lstColumns) {
-                    p_objWriter.Write("<td>" + HttpUtility.HtmlEncode(dtData.Columns.Contains(gcColumn.ID) ? Converter.CastToString(drRow[gcColumn.ID]) : NullDefault.StringDefault) + "</td>");
+                    p_objWriter.Write("<td>" + HttpUtility.HtmlEncode(dtData.Columns.Contains(gcColumn.DataField) ? Converter.CastToString(drRow[gcColumn.DataField]) : NullDefault.StringDefault) + "</td>");
                 }
                 p_objWriter.Write("</tr>");
             }
