@@ -256,6 +256,7 @@ namespace Welririx.Billing {
                 IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(this.m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
                 if(objAccountTradeWaste != null) {
                     objAccountTradeWaste.TWVehicleReg.TWVehicleRegKeyKey = Converter.CastToInt(p_objCarrierKey[0]);
+                    result += objAccountTradeWaste.TWVehicleReg.LoadByKey();
                     // The carrier's tare always replaces the current tare.
                     objAccountTradeWaste.Tare = objAccountTradeWaste.TWVehicleReg.Tare;
                     result += this.LoadAddressField();
@@ -1208,6 +1209,7 @@ namespace Welririx.Billing {
                     IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
                     if(objAccountTradeWaste != null) {
                         objAccountTradeWaste.NominatedOneoff.LineItemSetupKey = iLineItemSetupKey;
+                        result += base.SetControlValueContaining("ebNominatedLateFee", strCode);
                     }
                     else {
                         result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "");
@@ -2185,7 +2187,7 @@ namespace Welririx.Billing {
                             bIsValidData = true;
                         }   
                         else {
-                            result += DisplayMessage("InvalidAmount", "ebAmount", null);
+                            result += DisplayMessage("InvalidAmount", "ebLateFeeAmount", null);
                         }
                     }
                     else {

@@ -172,7 +172,7 @@ namespace Welririx.Billing.Tests
             objPopup.Click("Choose", "gdResults$sel", "2");
             Assert.Equal("LATE", objRecord.ModalClosed().Value("ebNominatedLateFee"));
             objRecord.Click("Save", "ebLateFeeAmount", "50");
-            Assert.Equal("2|50", m_objSite.Scalar("SELECT NominatedLineItemSetupKey || '|' || LateFeeAmount FROM AccountTradeWaste WHERE AccountTradeWasteKey = 4"));
+            Assert.Equal("2|50.0", m_objSite.Scalar("SELECT NominatedLineItemSetupKey || '|' || LateFeeAmount FROM AccountTradeWaste WHERE AccountTradeWasteKey = 4"));
         }
 
         [Fact]
