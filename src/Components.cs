@@ -193,7 +193,7 @@ namespace Welririx.Billing {
     /// </summary>
     public class TradeWasteField {
         public int TradeWasteFieldKey { get; set; }
-        public TradeWasteType TradeWasteType { get; private set; } = new TradeWasteType();
+        public TradeWasteType TradeWasteType { get; internal set; } = new TradeWasteType();
 
         /// <summary>
         /// Loads the waste type of TradeWasteFieldKey.
@@ -261,9 +261,7 @@ namespace Welririx.Billing {
                     NPNumber = Converter.CastToString(drRow["NPNumber"]),
                     Net = Converter.CastToDouble(drRow["Net"]) };
                 objAccountWaste.TradeWasteField.TradeWasteFieldKey = Converter.CastToInt(drRow["TradeWasteFieldKey"]);
-                objAccountWaste.TradeWasteField.TradeWasteType.Code = Converter.CastToString(drRow["Code"]);
-                objAccountWaste.TradeWasteField.TradeWasteType.Description = Converter.CastToString(drRow["Description"]);
-                objAccountWaste.TradeWasteField.TradeWasteType.EPACategory = Converter.CastToString(drRow["EPACategory"]);
+                objAccountWaste.TradeWasteField.TradeWasteType = TradeWasteField.Read(drRow);
                 Add(objAccountWaste);
             }
             return result;
@@ -289,11 +287,8 @@ namespace Welririx.Billing {
             foreach(DataRow drRow in Database.Query("SELECT tf.TradeWasteFieldKey, tt.Code, tt.Description, tt.EPACategory FROM AccountServiceTWField asf"
                     + " JOIN TradeWasteField tf ON tf.TradeWasteFieldKey = asf.TradeWasteFieldKey JOIN TradeWasteType tt ON tt.TradeWasteTypeKey = tf.TradeWasteTypeKey"
                     + " WHERE asf.AccountServiceKey = @Key ORDER BY tt.Code", "@Key", AccountService).Rows) {
-                TradeWasteField objField = new TradeWasteField { TradeWasteFieldKey = Converter.CastToInt(drRow["TradeWasteFieldKey"]) };
-                objField.TradeWasteType.Code = Converter.CastToString(drRow["Code"]);
-                objField.TradeWasteType.Description = Converter.CastToString(drRow["Description"]);
-                objField.TradeWasteType.EPACategory = Converter.CastToString(drRow["EPACategory"]);
-                Add(new AccountTWField { TradeWasteFieldKey = objField });
+                Add(new AccountTWField { TradeWasteFieldKey = new TradeWasteField {
+                    TradeWasteFieldKey = Converter.CastToInt(drRow["TradeWasteFieldKey"]), TradeWasteType = TradeWasteField.Read(drRow) } });
             }
             return result;
         }

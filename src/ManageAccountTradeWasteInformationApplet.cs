@@ -1939,7 +1939,7 @@ namespace Welririx.Billing {
         /// <returns></returns>
         private Result SaveAccountTradeWaste(out bool p_bisValidData) {
             Result result = Result.Success;
-            p_bisValidData = true;
+            p_bisValidData = NullDefault.BoolDefault;
             if(ValidatePageControls()) { 
                 result += SaveAccountTradeWasteTypes(out p_bisValidData);                                
             }

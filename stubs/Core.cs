@@ -12,7 +12,6 @@ namespace Welririx.Core {
     /// How serious one entry of a result is.
     /// </summary>
     public enum ResultSeverity {
-        Information,
         Error
     }
 

@@ -1,5 +1,5 @@
-// Stand-in for the application framework that is not here (Welririx.UI.Web): the page that runs an
-// applet's window, binds its controls to components, calls the applet's handlers and carries out
+// Stand-in for the application framework that is not here (Welririx.UI.Web.Controls, Welririx.UI.Web):
+// the page that runs an applet's window, binds its controls to components, calls the applet's handlers and carries out
 // the commands; only what the trade waste code calls, written from those callers.
 namespace Welririx.UI.Web.Controls {
     using System;
@@ -331,12 +331,6 @@ namespace Welririx.UI.Web.Controls {
 }
 
 namespace Welririx.UI.Web {
-    using System;
-    using System.Collections.Generic;
-    using System.Globalization;
-    using System.Linq;
-    using System.Reflection;
-    using System.Text;
     using System.Web;
     using System.Web.UI;
     using Welririx.Core;

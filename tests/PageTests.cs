@@ -178,7 +178,9 @@ namespace Welririx.Billing.Tests
         [Fact]
         public void SavingChecksTheRequiredBoxesAndThatThereIsAWasteType()
         {
-            Assert.Equal("A value is required.", NewRecord(2).Click("Save").Message("ebArrived"));
+            Browser objRecord = NewRecord(2).Click("Save");
+            Assert.Equal("A value is required.", objRecord.Message("ebArrived"));
+            Assert.DoesNotContain(Text("SavedSuccessFully"), objRecord.Alerts);
             Assert.Contains(Text("WasteTypeRequired"), NewRecord(3).Click("Save", "ebArrived", "2026-12-07 09:00", "ebDeparted", "2026-12-07 10:00").Alerts);
             Assert.Equal("0", m_objSite.Scalar("SELECT COUNT(*) FROM AccountTradeWaste WHERE AccountTradeWasteKey > 3"));
         }
