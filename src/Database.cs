@@ -76,24 +76,24 @@ namespace Welririx.Billing {
         }
 
         /// <summary>
-        /// Runs a statement with its values as parameters; returns the key of the row it inserted.
+        /// Runs a statement with its values as parameters.
         /// </summary>
-        public static int Execute(SqliteConnection p_objConnection, SqliteTransaction p_objTransaction, string p_sSql, params object[] p_objParameters) {
+        public static void Execute(SqliteConnection p_objConnection, SqliteTransaction p_objTransaction, string p_sSql, params object[] p_objParameters) {
             using(SqliteCommand objCommand = Command(p_objConnection, p_objTransaction, p_sSql, p_objParameters)) {
                 objCommand.ExecuteNonQuery();
-                objCommand.CommandText = "SELECT last_insert_rowid()";
-                objCommand.Parameters.Clear();
-                return Convert.ToInt32(objCommand.ExecuteScalar());
             }
         }
 
         /// <summary>
-        /// Inserts a row of the named columns (the parameter names without their "@").
+        /// Inserts a row of the named columns (the parameter names without their "@"); returns its key.
         /// </summary>
         public static int Insert(SqliteConnection p_objConnection, SqliteTransaction p_objTransaction, string p_sTable, params object[] p_objParameters) {
             string[] sColumns = Columns(p_objParameters);
-            return Execute(p_objConnection, p_objTransaction, "INSERT INTO " + p_sTable + " (" + string.Join(", ", sColumns)
+            Execute(p_objConnection, p_objTransaction, "INSERT INTO " + p_sTable + " (" + string.Join(", ", sColumns)
                 + ") VALUES (@" + string.Join(", @", sColumns) + ")", p_objParameters);
+            using(SqliteCommand objCommand = Command(p_objConnection, p_objTransaction, "SELECT last_insert_rowid()", new object[0])) {
+                return Convert.ToInt32(objCommand.ExecuteScalar());
+            }
         }
 
         /// <summary>

@@ -18,7 +18,6 @@ namespace Welririx.Core {
     /// <summary>
     /// The outcome of an operation: a list of entries, successful while none is an error.
     /// </summary>
-    [Serializable]
     public class Result {
 
         #region Local Variables
@@ -130,7 +129,6 @@ namespace Welririx.Core {
     /// The signed-in user. Sign-in is not rebuilt: this stand-in user holds the actions that the
     /// GrantedActions setting lists.
     /// </summary>
-    [Serializable]
     public class User {
         public bool HasAccess(SecurityActions p_Action) {
             string sGranted = ConfigurationManager.AppSettings["GrantedActions"] ?? NullDefault.StringDefault;
