@@ -59,6 +59,13 @@ namespace Welririx.Billing {
         public Contact Contact { get; private set; }
         public LineItemSetup NominatedOneoff { get; private set; }
 
+        /// <summary>
+        /// The key that the next record inserted gets.
+        /// </summary>
+        public int NextAccountTradeWasteKey {
+            get { return Converter.CastToInt(Database.Query("SELECT seq + 1 FROM sqlite_sequence WHERE name = 'AccountTradeWaste'").Rows[0][0]); }
+        }
+
         #endregion
 
         /// <summary>

@@ -44,6 +44,7 @@ namespace Welririx.Billing {
     /// </summary>
     public interface IAccountTradeWaste {
         int AccountTradeWasteKey { get; set; }
+        int NextAccountTradeWasteKey { get; }
         ITWVehicleReg TWVehicleReg { get; }
         int TrailerReg { get; set; }
         double Tare { get; set; }

@@ -692,6 +692,11 @@ namespace Welririx.Billing {
             Result result = Result.Success;
             result += base.InfoNextButtonClicked(p_iAccountTradeWasteKey, p_bIswinClosed);
             if(Converter.CastToString(p_iAccountTradeWasteKey) != NullDefault.StringDefault) {
+                // Moving to another record while the user is editing saves the current one first
+                // through the update rule.
+                if(result.IsSuccess && Converter.CastToString(this.GetStateValue(m_SVACTIONSTATE)) == "EDIT") {
+                    result += this.DefaultUpdateRule();
+                }
                 if(result.IsSuccess) {
                     result += this.LoadComponents(Converter.CastToInt(p_iAccountTradeWasteKey));
                 }
@@ -710,8 +715,8 @@ namespace Welririx.Billing {
                         }
                         if(result.IsSuccess) {
                             string sActionState = Converter.CastToString(this.GetStateValue(m_SVACTIONSTATE));
-                            // Moving to another record while the user is editing saves the current
-                            // one first through the update rule, and then keeps update mode.
+                            // Still editing here means the update rule refused the save; the
+                            // record moved to opens in view mode all the same.
                             if(sActionState == "EDIT") {
                                 base.DefaultUpdateRule();
                                 this.SaveStateValue(m_SVACTIONSTATE, "UPDATE");
@@ -745,6 +750,9 @@ namespace Welririx.Billing {
             Result result = Result.Success;
             result += base.InfoPreviousButtonClicked(p_iAccountTradeWasteKey, p_bIswinClosed);
             if(Converter.CastToString(p_iAccountTradeWasteKey) != NullDefault.StringDefault) {
+                if(result.IsSuccess && Converter.CastToString(this.GetStateValue(m_SVACTIONSTATE)) == "EDIT") {
+                    result += this.DefaultUpdateRule();
+                }
                 if (result.IsSuccess) {
                     result += this.LoadComponents(Converter.CastToInt(p_iAccountTradeWasteKey));
                 }
@@ -2211,7 +2219,7 @@ namespace Welririx.Billing {
             if(objAccountTradeWaste != null) {   
                 //Save is new
                 if(objAccountTradeWaste.AccountTradeWasteKey <= 1) {
-                    objAccountTradeWaste.DocketNumber = objAccountTradeWaste.Facility.ShortCode + objAccountTradeWaste.AccountTradeWasteKey;
+                    objAccountTradeWaste.DocketNumber = objAccountTradeWaste.Facility.ShortCode + objAccountTradeWaste.NextAccountTradeWasteKey;
                     if(objAccountTradeWaste.TWVehicleReg.TWVehicleRegKeyKey > 1) {
                         objAccountTradeWaste.Contact.ContactKey = objAccountTradeWaste.TWVehicleReg.Contact.ContactKey;
                     }

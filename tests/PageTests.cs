@@ -72,6 +72,8 @@ namespace Welririx.Billing.Tests
             Assert.Equal("19", objRecord.Click("Next").Value("ebGross"));
             Assert.Equal("OIL|Oil|J1||N1|11", objRecord.Grid("gdWasteTypes"));
             Assert.Equal("15", objRecord.Click("First").Value("ebGross"));
+            Assert.Equal("19", objRecord.Click("Edit").Click("Next", "ebArea", "Bay 9").Value("ebGross"));
+            Assert.Equal("Bay 9", m_objSite.Scalar("SELECT Area FROM AccountTradeWaste WHERE AccountTradeWasteKey = 2"));
         }
 
         [Fact]
@@ -246,6 +248,7 @@ namespace Welririx.Billing.Tests
 
             Assert.True(NewRecord(2).Click("Save and close", "ebArrived", "2026-12-07 09:00", "ebDeparted", "2026-12-07 10:00").Closed);
             Assert.Equal("5", m_objSite.Scalar("SELECT MAX(AccountTradeWasteKey) FROM AccountTradeWaste"));
+            Assert.Equal("NTH4,5", m_objSite.Scalar("SELECT group_concat(DocketNumber) FROM (SELECT DocketNumber FROM AccountTradeWaste WHERE AccountTradeWasteKey > 3 ORDER BY AccountTradeWasteKey)"));
         }
     }
 }
