@@ -108,7 +108,7 @@ namespace Welririx.Billing {
                 AccountService.AccountServiceKey = Converter.CastToInt(drRecord["AccountServiceKey"]);
                 Account.AccountKey = Converter.CastToInt(drRecord["AccountKey"]);
                 result += Account.LoadByKey();
-                TWVehicleReg.TWVehicleRegKeyKey = Converter.CastToInt(drRecord["TWVehicleRegKey"]);
+                TWVehicleReg.TWVehicleRegKey = Converter.CastToInt(drRecord["TWVehicleRegKey"]);
                 result += TWVehicleReg.LoadByKey();
             }
             return result;
@@ -125,7 +125,7 @@ namespace Welririx.Billing {
             DataTable dtAccount = Database.Query("SELECT AccountKey FROM Account WHERE Number = @Number", "@Number", Account.Number);
             object[] objValues = {
                 "@AccountKey", dtAccount.Rows.Count > 0 ? Converter.CastToInt(dtAccount.Rows[0][0]) : Account.AccountKey,
-                "@AccountServiceKey", AccountService.AccountServiceKey, "@TWVehicleRegKey", TWVehicleReg.TWVehicleRegKeyKey,
+                "@AccountServiceKey", AccountService.AccountServiceKey, "@TWVehicleRegKey", TWVehicleReg.TWVehicleRegKey,
                 "@TrailerRegKey", TrailerReg, "@ContactKey", Contact.ContactKey, "@NominatedLineItemSetupKey", NominatedOneoff.LineItemSetupKey,
                 "@FacilityShortCode", Facility.ShortCode, "@DocketNumber", DocketNumber, "@Area", Area, "@SpecificLocation", SpecificLocation,
                 "@PurchaseOrder", PurchaseOrder, "@OriginOfWaste", OriginOfWaste, "@AdditionalNotes", AdditionalNotes, "@Officer", Officer,

@@ -343,18 +343,18 @@ namespace Welririx.Billing {
         internal const string m_SELECT = "SELECT r.*, c.FullName, c.AddressLine1, c.AddressLine2, c.City, c.State, c.PostalCode FROM TWVehicleReg r"
             + " LEFT JOIN Contact c ON c.ContactKey = r.ContactKey";
 
-        public int TWVehicleRegKeyKey { get; set; }
+        public int TWVehicleRegKey { get; set; }
         public string RegistrationNumber { get; set; } = NullDefault.StringDefault;
         public double Tare { get; set; }
         public double GrossMax { get; set; }
         public Contact Contact { get; private set; } = new Contact();
 
         /// <summary>
-        /// Loads the registration of TWVehicleRegKeyKey; a key that is not stored leaves it empty.
+        /// Loads the registration of TWVehicleRegKey; a key that is not stored leaves it empty.
         /// </summary>
         public Result LoadByKey() {
             Result result = Result.Success;
-            DataTable dtReg = Database.Query(m_SELECT + " WHERE r.TWVehicleRegKey = @Key", "@Key", TWVehicleRegKeyKey);
+            DataTable dtReg = Database.Query(m_SELECT + " WHERE r.TWVehicleRegKey = @Key", "@Key", TWVehicleRegKey);
             Read(dtReg.Rows.Count > 0 ? dtReg.Rows[0] : null);
             return result;
         }
@@ -384,7 +384,7 @@ namespace Welririx.Billing {
             Clear();
             foreach(DataRow drRow in Database.Query(TWVehicleReg.m_SELECT + " WHERE substr(r.RegistrationNumber, 1, length(@Text)) = @Text ORDER BY r.RegistrationNumber",
                     "@Text", p_sRegistrationNumber ?? NullDefault.StringDefault).Rows) {
-                TWVehicleReg objReg = new TWVehicleReg { TWVehicleRegKeyKey = Converter.CastToInt(drRow["TWVehicleRegKey"]) };
+                TWVehicleReg objReg = new TWVehicleReg { TWVehicleRegKey = Converter.CastToInt(drRow["TWVehicleRegKey"]) };
                 objReg.Read(drRow);
                 Add(objReg);
             }

@@ -122,7 +122,7 @@ namespace Welririx.Billing {
     /// A registered carrier or trailer.
     /// </summary>
     public interface ITWVehicleReg {
-        int TWVehicleRegKeyKey { get; set; }
+        int TWVehicleRegKey { get; set; }
         string RegistrationNumber { get; }
         double Tare { get; }
         double GrossMax { get; }

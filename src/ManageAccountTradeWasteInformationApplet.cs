@@ -255,7 +255,7 @@ namespace Welririx.Billing {
             if(p_objCarrierKey.Length > 0) {
                 IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(this.m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
                 if(objAccountTradeWaste != null) {
-                    objAccountTradeWaste.TWVehicleReg.TWVehicleRegKeyKey = Converter.CastToInt(p_objCarrierKey[0]);
+                    objAccountTradeWaste.TWVehicleReg.TWVehicleRegKey = Converter.CastToInt(p_objCarrierKey[0]);
                     result += objAccountTradeWaste.TWVehicleReg.LoadByKey();
                     // The carrier's tare always replaces the current tare.
                     objAccountTradeWaste.Tare = objAccountTradeWaste.TWVehicleReg.Tare;
@@ -614,13 +614,13 @@ namespace Welririx.Billing {
                     // The carrier's gross maximum takes precedence, and the trailer's is used only
                     // when no carrier is set. The warning appears only when a positive maximum
                     // exists and is exceeded.
-                    if(objAccountTradeWaste.TWVehicleReg.TWVehicleRegKeyKey > 0) {
+                    if(objAccountTradeWaste.TWVehicleReg.TWVehicleRegKey > 0) {
                         dGrossMax = objAccountTradeWaste.TWVehicleReg.GrossMax;
                     }
                     else if(objAccountTradeWaste.TrailerReg > 0) {
                         ITWVehicleReg objTWVehicleReg = this.NewComponent("Welririx.Billing.TWVehicleReg", base.CurrentUser) as ITWVehicleReg;
                         if(objTWVehicleReg != null) {
-                            objTWVehicleReg.TWVehicleRegKeyKey = objAccountTradeWaste.TrailerReg;
+                            objTWVehicleReg.TWVehicleRegKey = objAccountTradeWaste.TrailerReg;
                             result += objTWVehicleReg.LoadByKey();
                             if(result.IsSuccess) {
                                 dGrossMax = objTWVehicleReg.GrossMax;
@@ -1851,7 +1851,7 @@ namespace Welririx.Billing {
             IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
             if(objAccountTradeWaste != null) {
                 // The address comes from the carrier if one is chosen, otherwise from the trailer.
-                if(objAccountTradeWaste.TWVehicleReg.TWVehicleRegKeyKey > 1) {
+                if(objAccountTradeWaste.TWVehicleReg.TWVehicleRegKey > 1) {
                     result += objAccountTradeWaste.TWVehicleReg.LoadByKey();
                     if(result.IsSuccess) {
                         // This builds "Name\nLine1\nLine2\nCity,State Postcode", skipping empty
@@ -1867,7 +1867,7 @@ namespace Welririx.Billing {
                 else {
                     ITWVehicleReg objTWVehicleReg = this.NewComponent("Welririx.Billing.TWVehicleReg", base.CurrentUser) as ITWVehicleReg;
                     if(objTWVehicleReg != null) {
-                        objTWVehicleReg.TWVehicleRegKeyKey = objAccountTradeWaste.TrailerReg;
+                        objTWVehicleReg.TWVehicleRegKey = objAccountTradeWaste.TrailerReg;
                         result += objTWVehicleReg.LoadByKey();
                         if(result.IsSuccess) {
                             sAddress =  (objTWVehicleReg.Contact.Identity.FullName == NullDefault.StringDefault) ? NullDefault.StringDefault :  objTWVehicleReg.Contact.Identity.FullName + "\n";
@@ -1930,7 +1930,7 @@ namespace Welririx.Billing {
                 if(objTWVehicleRegs != null) {
                     result += objTWVehicleRegs.LoadTWVehicleReg(sCarrirer);
                     if(result.IsSuccess && objTWVehicleRegs.Count > 0) {
-                        p_iCarrierKey = objTWVehicleRegs[0].TWVehicleRegKeyKey;
+                        p_iCarrierKey = objTWVehicleRegs[0].TWVehicleRegKey;
                     }
                 }
                 else {
@@ -2220,13 +2220,13 @@ namespace Welririx.Billing {
                 //Save is new
                 if(objAccountTradeWaste.AccountTradeWasteKey <= 1) {
                     objAccountTradeWaste.DocketNumber = objAccountTradeWaste.Facility.ShortCode + objAccountTradeWaste.NextAccountTradeWasteKey;
-                    if(objAccountTradeWaste.TWVehicleReg.TWVehicleRegKeyKey > 1) {
+                    if(objAccountTradeWaste.TWVehicleReg.TWVehicleRegKey > 1) {
                         objAccountTradeWaste.Contact.ContactKey = objAccountTradeWaste.TWVehicleReg.Contact.ContactKey;
                     }
                     else if(objAccountTradeWaste.TrailerReg > 1) {
                         ITWVehicleReg objTWVehicleReg = this.NewComponent("Welririx.Billing.TWVehicleReg", base.CurrentUser) as ITWVehicleReg;
                         if(objTWVehicleReg != null) {
-                            objTWVehicleReg.TWVehicleRegKeyKey = objAccountTradeWaste.TrailerReg;
+                            objTWVehicleReg.TWVehicleRegKey = objAccountTradeWaste.TrailerReg;
                             result += objTWVehicleReg.LoadByKey();
                             if(result.IsSuccess) {
                                 objAccountTradeWaste.Contact.ContactKey = objTWVehicleReg.Contact.ContactKey;
@@ -2255,7 +2255,7 @@ namespace Welririx.Billing {
             if(objAccountTradeWaste != null) { 
                 ITWVehicleReg objTWVehicleReg = this.NewComponent("Welririx.Billing.TWVehicleReg", base.CurrentUser) as ITWVehicleReg;
                 if(objTWVehicleReg != null) {
-                    objTWVehicleReg.TWVehicleRegKeyKey = objAccountTradeWaste.TrailerReg;
+                    objTWVehicleReg.TWVehicleRegKey = objAccountTradeWaste.TrailerReg;
                     result += objTWVehicleReg.LoadByKey();
                     if(result.IsSuccess) {                    
                         //If a truck is already selected then do not assign the Tare of the Trailer.

@@ -79,7 +79,7 @@ namespace Welririx.Billing {
             TWVehicleRegCollection objTWVehicleRegs = new TWVehicleRegCollection();
             result += objTWVehicleRegs.LoadTWVehicleReg(Converter.CastToString(this.GetStateValue(m_SVREGISTRATION)));
             foreach(ITWVehicleReg objTWVehicleReg in objTWVehicleRegs) {
-                p_dtResults.Rows.Add(objTWVehicleReg.TWVehicleRegKeyKey, objTWVehicleReg.RegistrationNumber, objTWVehicleReg.Tare,
+                p_dtResults.Rows.Add(objTWVehicleReg.TWVehicleRegKey, objTWVehicleReg.RegistrationNumber, objTWVehicleReg.Tare,
                     objTWVehicleReg.GrossMax, objTWVehicleReg.Contact.Identity.FullName);
             }
             return result;
