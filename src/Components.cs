@@ -269,7 +269,7 @@ namespace Welririx.Billing {
     }
 
     public class AccountTWField : IAccountTWField {
-        public TradeWasteField TradeWasteFieldKey { get; internal set; }
+        public TradeWasteField TradeWasteField { get; internal set; }
     }
 
     public class AccountTWFieldCollection : List<IAccountTWField>, IAccountTWFieldCollection, IComponent {
@@ -287,7 +287,7 @@ namespace Welririx.Billing {
             foreach(DataRow drRow in Database.Query("SELECT tf.TradeWasteFieldKey, tt.Code, tt.Description, tt.EPACategory FROM AccountServiceTWField asf"
                     + " JOIN TradeWasteField tf ON tf.TradeWasteFieldKey = asf.TradeWasteFieldKey JOIN TradeWasteType tt ON tt.TradeWasteTypeKey = tf.TradeWasteTypeKey"
                     + " WHERE asf.AccountServiceKey = @Key ORDER BY tt.Code", "@Key", AccountService).Rows) {
-                Add(new AccountTWField { TradeWasteFieldKey = new TradeWasteField {
+                Add(new AccountTWField { TradeWasteField = new TradeWasteField {
                     TradeWasteFieldKey = Converter.CastToInt(drRow["TradeWasteFieldKey"]), TradeWasteType = TradeWasteField.Read(drRow) } });
             }
             return result;

@@ -87,7 +87,7 @@ namespace Welririx.Billing {
     /// A trade waste field that an account service allows.
     /// </summary>
     public interface IAccountTWField {
-        TradeWasteField TradeWasteFieldKey { get; }
+        TradeWasteField TradeWasteField { get; }
     }
 
     /// <summary>

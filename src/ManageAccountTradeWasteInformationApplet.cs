@@ -1336,7 +1336,7 @@ namespace Welririx.Billing {
                                 // been listed yet, that type is added directly as an ADD row and
                                 // no picker is shown.
                                 if(objAccountTWFields.Count == 1 && dtWasteTypes.Rows.Count == 0 ) {
-                                    objAccountWaste.TradeWasteField.TradeWasteFieldKey = objAccountTWFields[0].TradeWasteFieldKey.TradeWasteFieldKey;
+                                    objAccountWaste.TradeWasteField.TradeWasteFieldKey = objAccountTWFields[0].TradeWasteField.TradeWasteFieldKey;
                                     result += objAccountWaste.TradeWasteField.LoadByKey();
                                     if(result.IsSuccess) {                                
                                         dtWasteTypes.Rows.Add(new Object[] {  objAccountWaste.TradeWasteField.TradeWasteFieldKey
@@ -1372,14 +1372,14 @@ namespace Welririx.Billing {
                                         if(result.IsSuccess) {                                
                                             foreach(IAccountTWField objAccountTWField in objAccountTWFields) {
                                                 bool bAlreadyExists = NullDefault.BoolDefault;
-                                                DataRow[] row = dtWasteTypes.Select("gcType = '" + Converter.CastToString(objAccountTWField.TradeWasteFieldKey.TradeWasteType.Code) + "' AND gcRowStatus <> 'DELETE'");
+                                                DataRow[] row = dtWasteTypes.Select("gcType = '" + Converter.CastToString(objAccountTWField.TradeWasteField.TradeWasteType.Code) + "' AND gcRowStatus <> 'DELETE'");
                                                 if(row.Length > 0) {
                                                     bAlreadyExists = true;
                                                 }
                                                 if(bAlreadyExists == false) {
-                                                    dtAccountTWTypes.Rows.Add(new Object[] {objAccountTWField.TradeWasteFieldKey.TradeWasteFieldKey
-                                                                        , objAccountTWField.TradeWasteFieldKey.TradeWasteType.Code
-                                                                        , objAccountTWField.TradeWasteFieldKey.TradeWasteType.Description});    
+                                                    dtAccountTWTypes.Rows.Add(new Object[] {objAccountTWField.TradeWasteField.TradeWasteFieldKey
+                                                                        , objAccountTWField.TradeWasteField.TradeWasteType.Code
+                                                                        , objAccountTWField.TradeWasteField.TradeWasteType.Description});    
                                                 }
                                             }
                                         }                                                                            
@@ -2283,8 +2283,8 @@ namespace Welririx.Billing {
                     IAccountWaste objAccountWaste = base.CompList.GetByID(m_ACCOUNTWASTE) as IAccountWaste;
                     if(objAccountWaste != null) {
                         foreach(IAccountTWField objAccountTWField in objAccountTWFields) {
-                            if(objAccountTWField.TradeWasteFieldKey.TradeWasteType.Code.Equals(objAccountWaste.TradeWasteField.TradeWasteType.Code)) {
-                                objAccountWaste.TradeWasteField.TradeWasteFieldKey = objAccountTWField.TradeWasteFieldKey.TradeWasteFieldKey;
+                            if(objAccountTWField.TradeWasteField.TradeWasteType.Code.Equals(objAccountWaste.TradeWasteField.TradeWasteType.Code)) {
+                                objAccountWaste.TradeWasteField.TradeWasteFieldKey = objAccountTWField.TradeWasteField.TradeWasteFieldKey;
                                 objAccountWaste.TradeWasteField.LoadByKey();
                                 break;
                             }
