@@ -54,7 +54,7 @@ namespace Welririx.Billing {
 
         //Componet Name
         private string m_ACCOUNTWASTE = "AccountWaste";
-        private string m_ACCOUNTWFIELDS = "AccountTWFieldCollection";
+        private string m_ACCOUNTTWFIELDS = "AccountTWFieldCollection";
         private string m_ACCOUNTWASTERESULT = "AccountWasteResult";
         private string m_ACCOUNTTRADEWASTE = "AccountTradeWaste";
 
@@ -102,7 +102,7 @@ namespace Welririx.Billing {
 
                 IAccountTWFieldCollection objAccountTWFields = this.NewComponent(m_ACCOUNTTWFIELDSMoniker, base.CurrentUser) as IAccountTWFieldCollection;
                 if(objAccountTWFields != null) {
-                    base.CompList.Add(objAccountTWFields, m_ACCOUNTWFIELDS);
+                    base.CompList.Add(objAccountTWFields, m_ACCOUNTTWFIELDS);
                 }
                 else {
                     result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create Account Trade waste fields object in SetDefaultValues()"); 
@@ -240,7 +240,7 @@ namespace Welririx.Billing {
 
             string carrierReg = Converter.CastToString(this.GetControlValueContaining("ebCarrierRegistration"));
 
-            result += this.CallChildApplet("Welririx.Billing.TWVechileRegApplet", 
+            result += this.CallChildApplet("Welririx.Billing.TWVehicleRegApplet", 
                                             new EventDelegate(OnCloseCarrierPopup),
                                             carrierReg);
             return result;            
@@ -277,7 +277,7 @@ namespace Welririx.Billing {
 
             //Get the in-home registration value
             string reg = Converter.CastToString(this.GetControlValueContaining("ebTrailerRegistration"));
-            result += this.CallChildApplet("Welririx.Billing.TWVechileRegApplet", 
+            result += this.CallChildApplet("Welririx.Billing.TWVehicleRegApplet", 
                                             new EventDelegate(OnCloseTrailerPopup),
                                             reg);
             return result;            
@@ -1323,7 +1323,7 @@ namespace Welririx.Billing {
         /// <returns></returns>
         private Result LoadWasteTypeGrid(bool bIsLoadingFirstTime, string p_sWindowOpeningMode) {
             Result result = Result.Success;
-            IAccountTWFieldCollection objAccountTWFields = base.CompList.GetByID(m_ACCOUNTWFIELDS) as IAccountTWFieldCollection;
+            IAccountTWFieldCollection objAccountTWFields = base.CompList.GetByID(m_ACCOUNTTWFIELDS) as IAccountTWFieldCollection;
             if(objAccountTWFields != null) {      
                 if(objAccountTWFields.Count > 0) {
                     object objDataTableState =  this.GetStateValue(m_SVWASTETYPESDataTable);
@@ -1757,7 +1757,7 @@ namespace Welririx.Billing {
 
         private Result LoadAccountTWFields(int p_iAccountServiceKey) {
             Result result = Result.Success;     
-            IAccountTWFieldCollection objAccountTWFields = base.CompList.GetByID(m_ACCOUNTWFIELDS) as IAccountTWFieldCollection;
+            IAccountTWFieldCollection objAccountTWFields = base.CompList.GetByID(m_ACCOUNTTWFIELDS) as IAccountTWFieldCollection;
             if(objAccountTWFields != null) {
                 objAccountTWFields.AccountService = p_iAccountServiceKey;
                 result += objAccountTWFields.Load();
@@ -1924,11 +1924,11 @@ namespace Welririx.Billing {
         private Result ValidateTWVehicleReg(ref int p_iCarrierKey, string sControlName) {
             Result result = Result.Success;
             
-            string sCarrirer = Converter.CastToString(this.GetControlValueContaining(sControlName));
-            if(sCarrirer != NullDefault.StringDefault) {
+            string sCarrier = Converter.CastToString(this.GetControlValueContaining(sControlName));
+            if(sCarrier != NullDefault.StringDefault) {
                 ITWVehicleRegCollection objTWVehicleRegs = this.NewComponent(m_TWVEHICLEREGSMoniker, base.CurrentUser) as ITWVehicleRegCollection;
                 if(objTWVehicleRegs != null) {
-                    result += objTWVehicleRegs.LoadTWVehicleReg(sCarrirer);
+                    result += objTWVehicleRegs.LoadTWVehicleReg(sCarrier);
                     if(result.IsSuccess && objTWVehicleRegs.Count > 0) {
                         p_iCarrierKey = objTWVehicleRegs[0].TWVehicleRegKey;
                     }
@@ -2100,7 +2100,7 @@ namespace Welririx.Billing {
                     if(dtAccountTradeWaste.Rows.Count > 0) {        
                         // The waste types table goes into the DataSet first and the sample results
                         // table second. ManageAccountTradeWaste receives both in that order.
-                        DataTable dtAccountTradeWasteClone = ConditionalyCopyDataTable(dtAccountTradeWaste);
+                        DataTable dtAccountTradeWasteClone = ConditionallyCopyDataTable(dtAccountTradeWaste);
                         dsAccountTradeWaste.Tables.Add(dtAccountTradeWasteClone);
                         result += SaveAccountTradeWasteResults(dsAccountTradeWaste);
                         if(result.IsSuccess) {
@@ -2124,7 +2124,7 @@ namespace Welririx.Billing {
         /// already has one. A table that is already owned is copied; a free table is passed through
         /// as it is, so the caller must detach it again after use.
         /// </summary>
-        private static DataTable ConditionalyCopyDataTable(DataTable originalDataTable) {
+        private static DataTable ConditionallyCopyDataTable(DataTable originalDataTable) {
             if(originalDataTable == null) {
                 return null;
             }
@@ -2143,7 +2143,7 @@ namespace Welririx.Billing {
             if(objDataTableState != null) {
                 DataTable dtAccountTradeWasteResults = objDataTableState as DataTable;
                 if(dtAccountTradeWasteResults != null) {                    
-                    DataTable dtAccountTradeWasteResultClone = ConditionalyCopyDataTable(dtAccountTradeWasteResults);            
+                    DataTable dtAccountTradeWasteResultClone = ConditionallyCopyDataTable(dtAccountTradeWasteResults);            
                     p_dsAccountTradeWaste.Tables.Add(dtAccountTradeWasteResultClone);
                 }
             }
@@ -2277,7 +2277,7 @@ namespace Welririx.Billing {
 
         private Result LoadSelectedTradeWasteType() {
             Result result = Result.Success;
-            IAccountTWFieldCollection objAccountTWFields = base.CompList.GetByID(m_ACCOUNTWFIELDS) as IAccountTWFieldCollection;
+            IAccountTWFieldCollection objAccountTWFields = base.CompList.GetByID(m_ACCOUNTTWFIELDS) as IAccountTWFieldCollection;
             if(objAccountTWFields != null) {      
                 if(objAccountTWFields.Count > 0) {
                     IAccountWaste objAccountWaste = base.CompList.GetByID(m_ACCOUNTWASTE) as IAccountWaste;

@@ -56,7 +56,7 @@ namespace Welririx.Billing {
     /// <summary>
     /// Finds registered vehicles by the start of their registration number; returns the chosen key.
     /// </summary>
-    public class TWVechileRegApplet : SearchPopupApplet {
+    public class TWVehicleRegApplet : SearchPopupApplet {
         private const string m_SVREGISTRATION = "RegistrationNumber";
 
         protected override string PageUrl {
