@@ -1562,13 +1562,13 @@ namespace Welririx.Billing {
         /// <summary>
         /// Disables certain controls from being read only when the Account has been billed.
         /// </summary>
-        /// <param name="p_gaRateTable"></param>
+        /// <param name="p_gaGroupArea"></param>
         /// <param name="p_bEnable"></param>
         /// <returns></returns>
-        private Result DisablePageControls(GroupArea p_gaRateTable, bool p_bEnable) {
+        private Result DisablePageControls(GroupArea p_gaGroupArea, bool p_bEnable) {
             Result result = Result.Success;                         
 
-            foreach(System.Web.UI.Control ctlGAControl in p_gaRateTable.Controls) {
+            foreach(System.Web.UI.Control ctlGAControl in p_gaGroupArea.Controls) {
                 if(ctlGAControl is GroupArea) {
                     result += DisablePageControls((GroupArea)ctlGAControl, p_bEnable);
                 }
@@ -1601,13 +1601,13 @@ namespace Welririx.Billing {
         /// <summary>
         /// Disables certain controls from being edited when the Account has been billed.
         /// </summary>
-        /// <param name="p_gaRateTable"></param>
+        /// <param name="p_gaGroupArea"></param>
         /// <param name="p_bEnable"></param>
         /// <returns></returns>
-        private Core.Result SetDisableCanEdit(GroupArea p_gaRateTable, bool p_bEnable) {
+        private Core.Result SetDisableCanEdit(GroupArea p_gaGroupArea, bool p_bEnable) {
             Result result = Result.Success;
             
-            foreach(System.Web.UI.Control ctlGAControl in p_gaRateTable.Controls) {
+            foreach(System.Web.UI.Control ctlGAControl in p_gaGroupArea.Controls) {
                 if(ctlGAControl is GroupArea) {
                     result += SetDisableCanEdit((GroupArea)ctlGAControl, p_bEnable);
                 }
