@@ -11,7 +11,7 @@ namespace Welririx.Billing {
     /// <summary>
     /// Summary description for ManageAccountTradeWaste.
     /// </summary>
-    public class ManageAccountTradeWasteInformationApplet: Welririx.UI.Web.InfoViewerApplet {
+    public class ManageAccountTradeWasteInformationApplet: InfoViewerApplet {
         
         #region Private Constants
 
@@ -608,7 +608,7 @@ namespace Welririx.Billing {
             Result result = Result.Success;
             IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
             if(objAccountTradeWaste != null) {                
-                ITWVehicleRegCollection objTWVehicleRegs = Welririx.Core.ServerApplication.NewComponent(m_TWVEHICLEREGSMoniker, base.CurrentUser) as ITWVehicleRegCollection;
+                ITWVehicleRegCollection objTWVehicleRegs = ServerApplication.NewComponent(m_TWVEHICLEREGSMoniker, base.CurrentUser) as ITWVehicleRegCollection;
                 if(objTWVehicleRegs != null) {                    
                     double dGrossMax = NullDefault.DoubleDefault;
                     // The carrier's gross maximum takes precedence, and the trailer's is used only
@@ -806,7 +806,7 @@ namespace Welririx.Billing {
             IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
             if(objAccountTradeWaste != null) {
                 result += base.CallChildApplet(m_ACCOUNTNUMBERPOPUPApplet,
-                                    new Welririx.UI.Web.Events.EventDelegate(this.OnCloseAccountNumberPopup), objAccountTradeWaste.Account.Number);
+                                    new EventDelegate(this.OnCloseAccountNumberPopup), objAccountTradeWaste.Account.Number);
             }
             else {
                 result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to retrieve Account Trade Waste object in OnClickBillToAccount()");
@@ -1275,7 +1275,7 @@ namespace Welririx.Billing {
             Result result = Result.Success;
             IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
             if(objAccountTradeWaste != null) {
-                ITWOperationHoursCollection objTWOperationHourses = Welririx.Core.ServerApplication.NewComponent(m_TWOPERATIONHOURSMoniker, base.CurrentUser) as ITWOperationHoursCollection;
+                ITWOperationHoursCollection objTWOperationHourses = ServerApplication.NewComponent(m_TWOPERATIONHOURSMoniker, base.CurrentUser) as ITWOperationHoursCollection;
                 if(objTWOperationHourses != null) {                    
                     result += objTWOperationHourses.Load();
                     if(result.IsSuccess) {
@@ -1330,7 +1330,7 @@ namespace Welririx.Billing {
                     if(objDataTableState != null) {
                         DataTable dtWasteTypes = objDataTableState as DataTable;    
                         if(dtWasteTypes != null) {   
-                            IAccountWaste objAccountWaste = Welririx.Core.ServerApplication.NewComponent(m_ACCOUNTWASTEMoniker, base.CurrentUser) as IAccountWaste;
+                            IAccountWaste objAccountWaste = ServerApplication.NewComponent(m_ACCOUNTWASTEMoniker, base.CurrentUser) as IAccountWaste;
                             if(objAccountWaste != null) {
                                 // When the service allows exactly one waste type and nothing has
                                 // been listed yet, that type is added directly as an ADD row and
@@ -1366,13 +1366,13 @@ namespace Welririx.Billing {
                                     // types that are not yet listed, comparing by type code and
                                     // ignoring rows marked DELETE.
                                     if(!bIsLoadingFirstTime) {
-                                        DataTable dtAccountTWTypes = new DataTable();
+                                        DataTable dtAccountTWTypes;
                                         result += CreateAccountTWTypesDataTable(out dtAccountTWTypes);
 
                                         if(result.IsSuccess) {                                
                                             foreach(IAccountTWField objAccountTWField in objAccountTWFields) {
                                                 bool bAlreadyExists = NullDefault.BoolDefault;
-                                                DataRow[] row = dtWasteTypes.Select("gcType = '" + Converter.CastToString(objAccountTWField.TradeWasteField.TradeWasteType.Code) + "' AND gcRowStatus <> 'DELETE'");
+                                                DataRow[] row = dtWasteTypes.Select("gcType = '" + objAccountTWField.TradeWasteField.TradeWasteType.Code + "' AND gcRowStatus <> 'DELETE'");
                                                 if(row.Length > 0) {
                                                     bAlreadyExists = true;
                                                 }
@@ -1482,7 +1482,7 @@ namespace Welririx.Billing {
             IAccountTradeWaste objAccountTradeWaste = base.CompList.GetByID(m_ACCOUNTTRADEWASTE) as IAccountTradeWaste;
             if(objAccountTradeWaste != null) {
                 if(result.IsSuccess) {       
-                    objAccountTradeWaste.AccountTradeWasteKey = Converter.CastToInt(p_iAccountTradeWasteKey);
+                    objAccountTradeWaste.AccountTradeWasteKey = p_iAccountTradeWasteKey;
                     result += objAccountTradeWaste.LoadByKey();
                 }
                 if(result.IsSuccess) {     
@@ -1554,7 +1554,7 @@ namespace Welririx.Billing {
 
             }
             else {
-                result += new Result(this, ResultCodesApplet.NULLControl, ResultSeverity.Error, Welririx.Core.ServerApplication.Strings.LoadLocalString("SetupNavigationBarNavBardControlNotFound", this));
+                result += new Result(this, ResultCodesApplet.NULLControl, ResultSeverity.Error, ServerApplication.Strings.LoadLocalString("SetupNavigationBarNavBardControlNotFound", this));
             }     
             return result;
         }
@@ -1604,7 +1604,7 @@ namespace Welririx.Billing {
         /// <param name="p_gaGroupArea"></param>
         /// <param name="p_bEnable"></param>
         /// <returns></returns>
-        private Core.Result SetDisableCanEdit(GroupArea p_gaGroupArea, bool p_bEnable) {
+        private Result SetDisableCanEdit(GroupArea p_gaGroupArea, bool p_bEnable) {
             Result result = Result.Success;
             
             foreach(System.Web.UI.Control ctlGAControl in p_gaGroupArea.Controls) {
@@ -1727,7 +1727,7 @@ namespace Welririx.Billing {
             if(objAccountWastes != null) {
                 result += objAccountWastes.LoadAccountWaste(p_iAccountTradeWasteKey);    
                 if(result.IsSuccess) {                                
-                    DataTable dtWasteTypes = new DataTable();
+                    DataTable dtWasteTypes;
                     result += CreateWasteTypeDataTable(out dtWasteTypes);
                     if(result.IsSuccess) {                                
                         foreach(IAccountWaste objAccountWaste in objAccountWastes) {
@@ -1899,7 +1899,7 @@ namespace Welririx.Billing {
             if(objAccountWasteResults != null){            
                 result += objAccountWasteResults.LoadAccountWasteResults(p_iAccountTradeWasteKey);                
                 if(result.IsSuccess) {                       
-                    DataTable dtAccountWasteResults = new DataTable();
+                    DataTable dtAccountWasteResults;
                     result += CreateSampleResultsDataTable(out dtAccountWasteResults);
                     if(result.IsSuccess) {
                         foreach(IAccountWasteResult objAccountWasteResult in objAccountWasteResults) {      
